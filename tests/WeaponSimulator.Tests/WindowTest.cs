@@ -1,0 +1,134 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Opens the window as Program does, in a folder of its own that holds the shipped Stats.csv and target.jpg
+public abstract class WindowTest : IDisposable
+{
+    const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+    readonly string Old_Folder = Environment.CurrentDirectory;
+    protected readonly string Folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+    internal MainWindow Window;
+
+    protected WindowTest()
+    {
+        Directory.CreateDirectory(Folder);
+        foreach (string file in new[] { "Stats.csv", "target.jpg" })
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, file), Path.Combine(Folder, file));
+        File.WriteAllText(Path.Combine(Folder, "settings.ini"), "");
+        Environment.CurrentDirectory = Folder;
+    }
+
+    public void Dispose()
+    {
+        if (Window != null)
+            Window.Dispose();
+        Environment.CurrentDirectory = Old_Folder;
+        Directory.Delete(Folder, true);
+    }
+
+    internal MainWindow Open()
+    {
+        return Window = new MainWindow();
+    }
+
+    protected T Get<T>(string name)
+    {
+        return (T)typeof(MainWindow).GetField(name, Members).GetValue(Window);
+    }
+
+    protected object Call(object target, string name, params object[] args)
+    {
+        return target.GetType().GetMethod(name, Members, null, args.Select(a => a.GetType()).ToArray(), null).Invoke(target, args);
+    }
+
+    // A user's click on a button or check box
+    protected void Click(string control)
+    {
+        typeof(Control).GetMethod("OnClick", Members).Invoke(Get<Control>(control), new object[] { EventArgs.Empty });
+    }
+
+    protected void Mouse(string handler, MouseButtons button, int x, int y, int delta = 0)
+    {
+        Call(Window, handler, new MouseEventArgs(button, 1, x, y, delta));
+    }
+
+    protected void Key(Keys key)
+    {
+        Call(Window, "MainWindow_KeyDown", Window, new KeyEventArgs(key));
+    }
+
+    protected void Choose(string weapon)
+    {
+        ListBox lb = Get<ListBox>("lb");
+        lb.SetSelected(lb.Items.Cast<string>().ToList().FindIndex(i => i.EndsWith("   " + weapon)), true);
+    }
+
+    internal Weapon Pattern(int i = 0)
+    {
+        return Get<Weapon[]>("weapons_comparison")[i];
+    }
+
+    protected string Stats
+    {
+        get { return Get<TextBox>("tb").Text; }
+    }
+
+    // Firing Session Stats as the window shows them after it paints
+    protected string Session
+    {
+        get
+        {
+            Paint().Dispose();
+            return Get<TextBox>("burst_stats").Text;
+        }
+    }
+
+    protected Bitmap Paint()
+    {
+        Bitmap bitmap = new Bitmap(Window.Width, Window.Height);
+        using (Graphics g = Graphics.FromImage(bitmap))
+            Call(Window, "OnPaint", new PaintEventArgs(g, new Rectangle(0, 0, Window.Width, Window.Height)));
+        return bitmap;
+    }
+
+    protected int CountPixels(Color colour)
+    {
+        using (Bitmap bitmap = Paint())
+        {
+            int count = 0;
+            for (int x = 0; x < Window.ConfigX - 218; x++)
+                for (int y = 0; y < bitmap.Height; y++)
+                    if (bitmap.GetPixel(x, y).ToArgb() == colour.ToArgb())
+                        count++;
+            return count;
+        }
+    }
+
+    // Runs what opens a message box, reads its text and closes it as a user would
+    protected static string CloseMessageBox(Action action)
+    {
+        string text = null;
+        using (Timer timer = new Timer())
+        {
+            timer.Interval = 50;
+            timer.Tick += (sender, e) =>
+            {
+                Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm");
+                if (box == null)
+                    return;
+                text = (string)box.GetType().GetField("msgbox_text", Members).GetValue(box);
+                box.Close();
+            };
+            timer.Start();
+            action();
+        }
+        return text;
+    }
+}
