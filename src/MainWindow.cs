@@ -277,7 +277,7 @@ class MainWindow : Form
         Brush brush = new SolidBrush(Color.Red);
         for(int i = 0; i < weapon.ShotNumber; i++)
         {
-            for(int j = 0; j < weapon.Pellets; j++)
+            for(int j = 0; j < weapon.shot[i].bullets.Length; j++)
             {
                 e.Graphics.FillEllipse(brush, 
                     (float)(weapon.Starting_X + weapon.shot[i].bullets[j].X * Vertical_Pixels - 3), 
@@ -1430,6 +1430,7 @@ class MainWindow : Form
         chk_Compensator.Checked = false;
         Optic_1x.Checked = true;
         chk_ExMags.Checked = false;
+        chk_Slugs.Checked = false;
 
         weapons_comparison[0] = new Weapon(weapons[lb.SelectedIndex]); // create weapon
         weapons_comparison[0].Starting_X = Width / 2; // This sets starting X position

@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -16,5 +17,41 @@ public class MainWindowTests : WindowTest
         string[] types = items.Select(i => i.Substring(0, i.IndexOf("   "))).ToArray();
         Assert.Equal(types.OrderBy(t => t), types);
         Assert.Contains("Name: " + items[0].Substring(items[0].IndexOf("   ") + 3) + "\n", Stats);
+    }
+
+    [Fact]
+    public void Choosing_a_weapon_shows_its_stats_resets_the_burst_and_clears_the_attachments()
+    {
+        Open();
+        Choose("FA1 Barrage");
+        Assert.True(Get<CheckBox>("chk_Slugs").Visible);
+        Assert.False(Get<CheckBox>("chk_SPA").Visible || Get<CheckBox>("chk_HVA").Visible);
+        Get<CheckBox>("chk_Slugs").Checked = true;
+        Click("Fire Fixed Burst");
+        Choose("TAS-16 Blackjack");
+        Assert.False(Get<CheckBox>("chk_Slugs").Checked);
+        Assert.Contains("Name: TAS-16 Blackjack\n", Stats);
+        Assert.Contains("Pellets: 6 / Pellet Spread: 3\n", Stats);
+        Assert.Contains("Burst length: 0\n", Session);
+        Choose("Gauss Rifle");
+        Assert.False(Get<CheckBox>("chk_Slugs").Visible);
+        Assert.True(Get<CheckBox>("chk_SPA").Visible && Get<CheckBox>("chk_HVA").Visible);
+        Get<CheckBox>("chk_FG").Checked = true;
+        Assert.Equal("Forward Grip\n", Pattern().Attachments);
+        Choose("T1 Cycler");
+        Assert.False(Get<CheckBox>("chk_FG").Checked);
+        Assert.Contains("Horizontal Recoil: 0,15 - 0,225\n", Stats);
+    }
+
+    [Fact]
+    public void Bullet_hits_paint_after_Slug_Ammunition_is_unticked()
+    {
+        Open();
+        Choose("FA1 Barrage");
+        Get<CheckBox>("chk_Draw_Bullet_Hits").Checked = true;
+        Get<CheckBox>("chk_Slugs").Checked = true;
+        Click("Fire Fixed Burst");
+        Get<CheckBox>("chk_Slugs").Checked = false;
+        Assert.True(CountPixels(Color.Red) > 0);
     }
 }

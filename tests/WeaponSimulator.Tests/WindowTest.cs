@@ -48,10 +48,11 @@ public abstract class WindowTest : IDisposable
         return target.GetType().GetMethod(name, Members, null, args.Select(a => a.GetType()).ToArray(), null).Invoke(target, args);
     }
 
-    // A user's click on a button or check box
-    protected void Click(string control)
+    // A user's click on the button or check box with this text
+    protected void Click(string text)
     {
-        typeof(Control).GetMethod("OnClick", Members).Invoke(Get<Control>(control), new object[] { EventArgs.Empty });
+        Control control = Window.Controls.Cast<Control>().First(c => c.Text == text);
+        typeof(Control).GetMethod("OnClick", Members).Invoke(control, new object[] { EventArgs.Empty });
     }
 
     protected void Mouse(string handler, MouseButtons button, int x, int y, int delta = 0)
