@@ -43,9 +43,9 @@ public abstract class WindowTest : IDisposable
         return (T)typeof(MainWindow).GetField(name, Members).GetValue(Window);
     }
 
-    protected object Call(object target, string name, params object[] args)
+    protected void Call(string name, params object[] args)
     {
-        return target.GetType().GetMethod(name, Members, null, args.Select(a => a.GetType()).ToArray(), null).Invoke(target, args);
+        typeof(MainWindow).GetMethod(name, Members, null, args.Select(a => a.GetType()).ToArray(), null).Invoke(Window, args);
     }
 
     // A user's click on the button or check box with this text
@@ -57,12 +57,13 @@ public abstract class WindowTest : IDisposable
 
     protected void Mouse(string handler, MouseButtons button, int x, int y, int delta = 0)
     {
-        Call(Window, handler, new MouseEventArgs(button, 1, x, y, delta));
+        MouseEventArgs args = new MouseEventArgs(button, 1, x, y, delta);
+        Call(handler, handler.StartsWith("On") ? new object[] { args } : new object[] { Window, args });
     }
 
     protected void Key(Keys key)
     {
-        Call(Window, "MainWindow_KeyDown", Window, new KeyEventArgs(key));
+        Call("MainWindow_KeyDown", Window, new KeyEventArgs(key));
     }
 
     protected void Choose(string weapon)
@@ -95,7 +96,7 @@ public abstract class WindowTest : IDisposable
     {
         Bitmap bitmap = new Bitmap(Window.Width, Window.Height);
         using (Graphics g = Graphics.FromImage(bitmap))
-            Call(Window, "OnPaint", new PaintEventArgs(g, new Rectangle(0, 0, Window.Width, Window.Height)));
+            Call("OnPaint", new PaintEventArgs(g, new Rectangle(0, 0, Window.Width, Window.Height)));
         return bitmap;
     }
 
