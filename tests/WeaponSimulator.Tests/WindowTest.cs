@@ -13,7 +13,7 @@ public abstract class WindowTest : IDisposable
 {
     const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
     readonly string Old_Folder = Environment.CurrentDirectory;
-    protected readonly string Folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+    readonly string Folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
     internal MainWindow Window;
 
     protected WindowTest()
@@ -33,9 +33,9 @@ public abstract class WindowTest : IDisposable
         Directory.Delete(Folder, true);
     }
 
-    internal MainWindow Open()
+    protected void Open()
     {
-        return Window = new MainWindow();
+        Window = new MainWindow();
     }
 
     protected T Get<T>(string name)
