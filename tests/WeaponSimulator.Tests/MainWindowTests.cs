@@ -68,8 +68,9 @@ public class MainWindowTests : WindowTest
         Thread.Sleep(500);
         int shots = Pattern().ShotNumber;
         Assert.InRange(shots, 2, 4);
-        Assert.Contains("Burst length: " + shots + "\n", Session);
-        Assert.Contains("Current Cone of Fire: " + (2 + shots) + " degrees\n", Session);
+        string session = Session;
+        Assert.Contains("Burst length: " + shots + "\n", session);
+        Assert.Contains("Current Cone of Fire: " + (2 + shots) + " degrees\n", session);
     }
 
     [Fact]
@@ -107,8 +108,9 @@ public class MainWindowTests : WindowTest
         Get<TextBox>("tb_Burst_Length").Text = "1";
         Action<string, double> expect = (stance, cof) =>
         {
-            Assert.StartsWith(stance, Session);
-            Assert.Contains("Current Cone of Fire: " + cof + " degrees\n", Session);
+            string session = Session;
+            Assert.StartsWith(stance, session);
+            Assert.Contains("Current Cone of Fire: " + cof + " degrees\n", session);
             Click("Fire Fixed Burst");
             Assert.Equal(cof, Pattern().shot[0].CoF);
             Click("Reset Burst");
@@ -158,8 +160,9 @@ public class MainWindowTests : WindowTest
         Assert.Contains("Screen Zoom: 2x\n", Session);
         Assert.Equal(33.3f * 2, Window.Vertical_Pixels);
         Mouse("OnMouseWheel", MouseButtons.None, 0, 0, -360);
-        Assert.Contains("Screen Zoom: 1x\n", Session);
-        Assert.Contains("Distance: 5m\nDamage: 143\n", Session);
+        string session = Session;
+        Assert.Contains("Screen Zoom: 1x\n", session);
+        Assert.Contains("Distance: 5m\nDamage: 143\n", session);
         for (int i = 0; i < 49; i++)
             Key(Keys.S);
         Assert.Contains("Distance: 54m\nDamage: 118,2\n", Session);
