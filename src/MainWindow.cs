@@ -195,7 +195,7 @@ class MainWindow : Form
 
     void DrawForWeapon(PaintEventArgs e, Weapon weapon)
     {
-        if (chk_Draw_Target.Checked)
+        if (chk_Draw_Target.Checked && chk_Draw_Target.Enabled)
             e.Graphics.DrawImage(img, weapon.Starting_X - Target_W / 2F, weapon.Starting_Y - Target_H / 3, Target_W, Target_H);
 
         if (chk_ShowGrid.Checked)

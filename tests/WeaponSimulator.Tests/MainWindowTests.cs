@@ -283,6 +283,17 @@ public class MainWindowTests : WindowTest
     }
 
     [Fact]
+    public void Without_target_jpg_a_saved_Draw_Target_neither_draws_nor_closes_the_window()
+    {
+        File.Delete("target.jpg");
+        File.WriteAllText("settings.ini", "DrawTarget=True");
+        Assert.Equal("Target.jpg not found. Draw Target mode disabled.", CloseMessageBox(() => Open()));
+        Paint().Dispose();
+        Click("Load Configuration");
+        Paint().Dispose();
+    }
+
+    [Fact]
     public void Compared_weapons_fire_together_and_Get_stats_shows_their_stats_and_attachments()
     {
         Open();
