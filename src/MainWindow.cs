@@ -139,6 +139,7 @@ class MainWindow : Form
         KeyDown += MainWindow_KeyDown;
 
         timer = new System.Timers.Timer();
+        timer.SynchronizingObject = this; // fire on the window's thread, not beside its painting
         timer.Elapsed += Fire; // timer fires "Fire" function when it's done
         ParseFile();
         ConfigurationPanel();

@@ -63,11 +63,13 @@ public class MainWindowTests : WindowTest
         Choose("TAS-16 Blackjack"); // 200 ms refire time, hip CoF 2 and bloom 1
         Mouse("MainWindow_MouseDown", MouseButtons.Left, 100, 100);
         Assert.Equal(1, Pattern().ShotNumber);
-        Thread.Sleep(700);
-        Mouse("MainWindow_MouseUp", MouseButtons.Left, 100, 100);
         Thread.Sleep(500);
+        Assert.Equal(1, Pattern().ShotNumber); // held fire waits for the window's thread, where it paints
+        Pump(300);
+        Mouse("MainWindow_MouseUp", MouseButtons.Left, 100, 100);
+        Pump(500);
         int shots = Pattern().ShotNumber;
-        Assert.InRange(shots, 2, 4);
+        Assert.InRange(shots, 3, 5);
         string session = Session;
         Assert.Contains("Burst length: " + shots + "\n", session);
         Assert.Contains("Current Cone of Fire: " + (2 + shots) + " degrees\n", session);

@@ -92,6 +92,17 @@ public abstract class WindowTest : IDisposable
         }
     }
 
+    // Lets the window's thread run what waits for it, as the program's message loop does
+    protected static void Pump(int milliseconds)
+    {
+        DateTime end = DateTime.Now.AddMilliseconds(milliseconds);
+        while (DateTime.Now < end)
+        {
+            Application.DoEvents();
+            System.Threading.Thread.Sleep(10);
+        }
+    }
+
     protected Bitmap Paint()
     {
         Bitmap bitmap = new Bitmap(Window.Width, Window.Height);
