@@ -408,13 +408,13 @@ class MainWindow : Form
 
     PointF Random_Bullet_Position(float X, float Y, double CoF)
     {
-        double ang = rand.NextDouble() * Math.PI * 2;
-        double rd = Math.Sqrt(rand.NextDouble()) * (CoF / 2);
+        double angle = rand.NextDouble() * Math.PI * 2;
+        double radius = Math.Sqrt(rand.NextDouble()) * (CoF / 2);
 
-        double tempx = X + rd * Math.Cos(ang);
-        double tempy = Y + rd * Math.Sin(ang);
+        double endX = X + radius * Math.Cos(angle);
+        double endY = Y + radius * Math.Sin(angle);
 
-        return new PointF((float)tempx, (float)tempy);
+        return new PointF((float)endX, (float)endY);
     }
 
     PointF DrawAngledLine(PaintEventArgs e, double X, double Y, double Angle, double Length)
@@ -434,8 +434,8 @@ class MainWindow : Form
     /* Certain rounding is allowed to happen */
     PointF CalculateAngle(double X, double Y, double Angle, double Length)
     {
-        double i = (90 + Angle) * Math.PI / 180;
-        PointF output = new PointF((float)(X + Math.Cos(i) * Length), (float)(Y + Math.Sin(i) * Length));
+        double radians = (90 + Angle) * Math.PI / 180;
+        PointF output = new PointF((float)(X + Math.Cos(radians) * Length), (float)(Y + Math.Sin(radians) * Length));
 
         return output;
     }

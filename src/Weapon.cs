@@ -12,11 +12,11 @@ class Shot
 	public PointF[] bullets;
 	public PointF pellet_spread_coords;
 	public double CoF;
-	public Shot(double x, double y, double ACR, Weapon wpn)
+	public Shot(double x, double y, double accumulated_horizontal_recoil, Weapon wpn)
 	{
 		X = x;
 		Y = y;
-		Accumulated_Horizontal_Recoil = ACR;
+		Accumulated_Horizontal_Recoil = accumulated_horizontal_recoil;
 		bullets = new PointF[wpn.Pellets];
 	}
 }
@@ -235,8 +235,8 @@ class Weapon
 	}
 	private PointF CalculateAngle(double X, double Y, double Angle, double Length)
 	{
-		double angle1 = (90 + Angle) * Math.PI / 180;
-		PointF pt = new PointF((float)(X + (Math.Cos(angle1) * Length)), (float)(Y + (Math.Sin(angle1) * Length)));
+		double radians = (90 + Angle) * Math.PI / 180;
+		PointF pt = new PointF((float)(X + (Math.Cos(radians) * Length)), (float)(Y + (Math.Sin(radians) * Length)));
 		return pt;
 	}
 	private PointF Random_Bullet_Position(Random rand, float X, float Y, double CoF)
