@@ -99,7 +99,7 @@ class MainWindow : Form
     // MainWindow is the name of the class and a function in one.
     public MainWindow()
     {
-        Text = ("PlanetSide 2 Weapon Simulator");
+        Text = "PlanetSide 2 Weapon Simulator";
         Rectangle rect = Screen.PrimaryScreen.Bounds;
         Height = rect.Height - 65;
         Width = rect.Width - 20;
@@ -274,13 +274,11 @@ class MainWindow : Form
 
     void DrawBullets(PaintEventArgs e, Weapon weapon)
     {
-
-        Brush brush = new SolidBrush(Color.Red);
         for(int i = 0; i < weapon.ShotNumber; i++)
         {
             for(int j = 0; j < weapon.shot[i].bullets.Length; j++)
             {
-                e.Graphics.FillEllipse(brush, 
+                e.Graphics.FillEllipse(brush_red, 
                     (float)(weapon.Starting_X + weapon.shot[i].bullets[j].X * Vertical_Pixels - 3), 
                     (float)(weapon.Starting_Y + weapon.shot[i].bullets[j].Y * Vertical_Pixels - 3), 
                     7, 7); // This draws a red ball where bullet actually hit
@@ -380,8 +378,8 @@ class MainWindow : Form
         {
             float radiusBase = (float)(weapon.shot[i].CoF * Vertical_Pixels);
             e.Graphics.DrawEllipse(pen,
-                (float)((weapon.Starting_X) + weapon.shot[i].X * Vertical_Pixels) - radiusBase / 2,
-                (float)((weapon.Starting_Y) + weapon.shot[i].Y * Vertical_Pixels) - radiusBase / 2,
+                (float)(weapon.Starting_X + weapon.shot[i].X * Vertical_Pixels) - radiusBase / 2,
+                (float)(weapon.Starting_Y + weapon.shot[i].Y * Vertical_Pixels) - radiusBase / 2,
                 radiusBase,
                 radiusBase);
 
@@ -390,14 +388,14 @@ class MainWindow : Form
                 pen.Color = Color.LightGreen;
                 radiusBase = (float)(weapon.Pellet_Spread * Vertical_Pixels);
                 e.Graphics.DrawEllipse(pen, 
-                    weapon.Starting_X + (float)(weapon.shot[i].pellet_spread_coords.X * Vertical_Pixels) - radiusBase / 2,
-                    weapon.Starting_Y + (float)(weapon.shot[i].pellet_spread_coords.Y * Vertical_Pixels) - radiusBase / 2,
+                    weapon.Starting_X + weapon.shot[i].pellet_spread_coords.X * Vertical_Pixels - radiusBase / 2,
+                    weapon.Starting_Y + weapon.shot[i].pellet_spread_coords.Y * Vertical_Pixels - radiusBase / 2,
                     radiusBase,
                     radiusBase);
 
                 e.Graphics.FillEllipse(new SolidBrush(Color.LightGreen), 
-                    weapon.Starting_X + (float)(weapon.shot[i].pellet_spread_coords.X * Vertical_Pixels) - 3, 
-                    weapon.Starting_Y + (float)(weapon.shot[i].pellet_spread_coords.Y * Vertical_Pixels) - 3, 
+                    weapon.Starting_X + weapon.shot[i].pellet_spread_coords.X * Vertical_Pixels - 3, 
+                    weapon.Starting_Y + weapon.shot[i].pellet_spread_coords.Y * Vertical_Pixels - 3, 
                     7, 7
                     );
 
@@ -435,9 +433,7 @@ class MainWindow : Form
     PointF CalculateAngle(double X, double Y, double Angle, double Length)
     {
         double radians = (90 + Angle) * Math.PI / 180;
-        PointF output = new PointF((float)(X + Math.Cos(radians) * Length), (float)(Y + Math.Sin(radians) * Length));
-
-        return output;
+        return new PointF((float)(X + Math.Cos(radians) * Length), (float)(Y + Math.Sin(radians) * Length));
     }
 
     void MainWindow_MouseDown(object sender, MouseEventArgs arg)
@@ -741,7 +737,7 @@ class MainWindow : Form
         }
         else
         {
-            Vertical_Pixels = (float)(33.3) * Zoom;
+            Vertical_Pixels = 33.3F * Zoom;
         }
 
         Target_H = 32.02F * Vertical_Pixels / distance;

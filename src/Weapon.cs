@@ -236,8 +236,7 @@ class Weapon
 	private PointF CalculateAngle(double X, double Y, double Angle, double Length)
 	{
 		double radians = (90 + Angle) * Math.PI / 180;
-		PointF pt = new PointF((float)(X + (Math.Cos(radians) * Length)), (float)(Y + (Math.Sin(radians) * Length)));
-		return pt;
+		return new PointF((float)(X + (Math.Cos(radians) * Length)), (float)(Y + (Math.Sin(radians) * Length)));
 	}
 	private PointF Random_Bullet_Position(Random rand, float X, float Y, double CoF)
 	{
