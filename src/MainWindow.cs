@@ -969,7 +969,7 @@ class MainWindow : Form
         chk_Draw_Crosshair_Positions.Text = "Show Crosshair Positions";
         chk_Draw_Crosshair_Positions.Size = new Size(200, 30);
         chk_Draw_Crosshair_Positions.Checked = true;
-        chk_Draw_Crosshair_Positions.Click += chk_Draw_Bullet_Hits_Click;
+        chk_Draw_Crosshair_Positions.Click += chk_Draw_Crosshair_Positions_Click;
         Controls.Add(chk_Draw_Crosshair_Positions);
 
         chk_Draw_Bullet_Hits = new CheckBox();
